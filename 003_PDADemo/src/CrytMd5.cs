@@ -1,0 +1,13 @@
+using System.Security.Cryptography;
+
+namespace PDADemo
+{
+	/// <summary>
+	/// Key and IV are static, so every caller shares one setting.
+	/// </summary>
+	public class CrytMd5
+	{
+        public static string Key { set {} }
+        public static string IV { set {} }
+	}
+}
