@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Microsoft.CompactFramework.Design;
 
 using PDADemo.Config;
 
@@ -7,6 +8,7 @@ namespace PDADemo
     /// <summary>
     /// 视图的基类。
     /// </summary>
+    [DesktopCompatible(true)]
     public partial class BaseView : UserControl
     {
         /// <summary>
@@ -90,6 +92,7 @@ namespace PDADemo
         /// 在收到条码数据后
         /// </summary>
         /// <param name="scanStr">扫描得到的数据</param>
+        /// <remarks>Receives barcodes only while AcceptScan is true.</remarks>
         public virtual void OnGetBarcode(string scanStr)
         {
 

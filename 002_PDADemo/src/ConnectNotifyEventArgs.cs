@@ -3,6 +3,9 @@ using Microsoft.WindowsCE.Forms;
 
 namespace PDADemo
 {
+    /// <summary>
+    /// Carries the result, the connection type and the event type.
+    /// </summary>
     public class ConnectNotifyEventArgs : System.EventArgs
     {
         private ConnState connectResult;

@@ -71,6 +71,7 @@ namespace PDADemo
 
         /// <summary>
         /// 删除数据库。
+        /// Removes the local database, so all stored records are lost.
         /// </summary>
         public void DeleteDatabase()
         {

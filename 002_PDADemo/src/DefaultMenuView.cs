@@ -30,6 +30,9 @@ namespace PDADemo
             this.btnScan.Focus();
         }
 
+        /// <summary>
+        /// Hot keys are routed to each view through this override.
+        /// </summary>
         public override void OnHotKey(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             switch (e.KeyCode)

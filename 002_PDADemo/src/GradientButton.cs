@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.ComponentModel;
 using System.Windows.Forms;
 using Urovo;
+using Microsoft.CompactFramework.Design;
 
 namespace PDADemo
 {
@@ -10,8 +12,15 @@ namespace PDADemo
     /// with one DrawImage, so the screen never shows a half-drawn state. Click comes from the base
     /// control on a tap, or from OnKeyUp on Enter or Space.
     /// </summary>
+    [DesktopCompatible(true)]
     public class GradientButton : Control
     {
+        /// <summary>
+        /// The designer treats 100 by 30 as the default and does not serialize it.
+        /// </summary>
+        [DefaultValue(typeof(Size), "100, 30")]
+        public new Size Size { set { base.Size = value; } }
+
         private bool bGetFocus;
         private bool bPressed;
         private bool bGotKeyDown = false;
@@ -40,6 +49,9 @@ namespace PDADemo
             }
         }
 
+        /// <summary>
+        /// The control paints itself, so size and focus changes need to trigger a redraw.
+        /// </summary>
         protected override void OnResize(EventArgs e)
         {
             // A bitmap's size is fixed when it is created, so a new one is made on every resize.
@@ -162,6 +174,7 @@ namespace PDADemo
         /// <summary>
         /// Left empty so the background is not erased before OnPaint. DrawButton fills every pixel
         /// itself, and erasing first would flicker.
+        /// The background is painted in OnPaint to avoid flicker.
         /// </summary>
         protected override void OnPaintBackground(PaintEventArgs e)
         {
@@ -309,6 +322,7 @@ namespace PDADemo
 
         /// <summary>
         /// Raises Click only while the button is enabled and visible.
+        /// Lets code start the button's click without touching the screen.
         /// </summary>
         public void PerformClick()
         {

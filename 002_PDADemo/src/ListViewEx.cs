@@ -3,18 +3,24 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using System.ComponentModel;
+using Microsoft.CompactFramework.Design;
 
 namespace PDADemo
 {
     /// <summary>
     /// ListView that raises ItemMouseClick with the item and subitem index of a tap, found by
     /// hit-testing the tap point.
+    /// DesktopCompatible lets the designer host this list on the desktop.
     /// </summary>
+    [DesktopCompatible(true)]
     public class ListViewEx : ListView
     {
         private Control prevParent = null;
 
         #region NEW EVENTS
+        /// <summary>
+        /// Handlers get the clicked item and the index of its subitem.
+        /// </summary>
         public event ListViewItemMouseClickEventHandler ItemMouseClick;
 
         public ListViewEx()
@@ -23,6 +29,9 @@ namespace PDADemo
         }
 
         #region EVENT INVOKERS
+        /// <summary>
+        /// Raises ItemMouseClick for the item that was hit.
+        /// </summary>
         protected void OnItemMouseClick(ListViewItemMouseClickEventArgs e)
         {
             if (ItemMouseClick != null) ItemMouseClick(this, e);

@@ -10,6 +10,7 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.WindowsCE.Forms;
+using PDADemo.Config;
 namespace PDADemo
 {
     /// <summary>

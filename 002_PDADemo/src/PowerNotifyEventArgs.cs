@@ -10,6 +10,9 @@ namespace PDADemo
     {
         private uint acLineStatus;
         private uint batteryLifePercent;
+        /// <summary>
+        /// ACLineStatus and BatteryLifePercent are unsigned values passed on as received.
+        /// </summary>
         public uint ACLineStatus
         {
             get { return acLineStatus; }

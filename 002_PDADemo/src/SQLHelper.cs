@@ -18,7 +18,7 @@ namespace PDADemo
         /// The database folder is the folder of the running assembly, so the file sits beside the
         /// executable.
         /// </summary>
-        public static readonly string DatabaseLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+        public static readonly string DatabaseLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         public static readonly string FileName = Path.Combine(DatabaseLocation, "PDADEMO.sdf");
         /// <summary>
         /// The same string is used both to create and to open the file, so the password here must

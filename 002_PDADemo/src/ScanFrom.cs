@@ -7,6 +7,9 @@ using PDADemo.PDAService;
 
 namespace PDADemo
 {
+    /// <summary>
+    /// Static helpers for scan form records; callers keep no instance.
+    /// </summary>
     public class ScanFrom
     {
         private static Logger logger = LogManager.GetLogger("ScanFrom");
@@ -148,6 +151,9 @@ namespace PDADemo
         }
 
 
+        /// <summary>
+        /// The caller's list is filled in place, sorted by its long key.
+        /// </summary>
         public static void GetUploadData(SortedList<long, ScanFormEntity> uploadMsgQueue)
         {
             lock (lockObj)

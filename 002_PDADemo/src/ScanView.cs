@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using NLog;
+using PDADemo.Config;
 
 namespace PDADemo
 {

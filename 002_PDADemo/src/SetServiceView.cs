@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using NLog;
+using PDADemo.Config;
 
 namespace PDADemo
 {

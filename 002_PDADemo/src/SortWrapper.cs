@@ -26,6 +26,9 @@ namespace PDADemo
             this.sortColumn = iColumn;
         }
 
+        /// <summary>
+        /// Read-only; supplies the text used when sorting.
+        /// </summary>
         public string Text
         {
             get

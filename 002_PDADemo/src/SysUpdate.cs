@@ -13,7 +13,7 @@ namespace PDADemo
 
         private const string RegistryPath = "SOFTWARE\\PDADemo";
 
-        public static string UpdatePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\update\\";
+        public static string UpdatePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\update\\";
         public static string UpdateFileName = "patch.cab";
         public static int DownloadResult = 3;
 

@@ -1,9 +1,13 @@
 using System;
 using System.Diagnostics;
 using Urovo;
+using PDADemo.Config;
 
 namespace PDADemo
 {
+    /// <summary>
+    /// Carries one type and status pair; views switch on the type first, then the status.
+    /// </summary>
     public class TransNotifyEventArgs : EventArgs
     {
         private TransType transType;

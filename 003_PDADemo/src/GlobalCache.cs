@@ -2,6 +2,19 @@ namespace PDADemo
 {
 	public class GlobalCache
 	{
+        static GlobalCache()
+        {
+            Instance = new GlobalCache();
+        }
+
+        private GlobalCache()
+        {
+            BarcodeMgr = new BarcodeManager();
+            PowerMgr = new PowerManager();
+            NetworkMgr = new NetworkManager();
+            TransMgr = new TransManager();
+        }
+
         /// <summary>
         /// This single shared instance holds the managers that every view reaches.
         /// </summary>
@@ -20,5 +33,9 @@ namespace PDADemo
         /// </summary>
         public short GpsCounter { get; set; }
         public byte SignalStrength { get; set; }
+        /// <summary>
+        /// The device ID, set by MainForm when the device reports it.
+        /// </summary>
+        public string PDAID { get; set; }
 	}
 }

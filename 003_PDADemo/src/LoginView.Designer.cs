@@ -9,6 +9,8 @@ namespace PDADemo
 	{	
 		public LoginView()
 		{
+			InitializeComponent();
+			title = "PDA数据采集演示程序--用户登录";
 		}
 
 		public override void OnLoad()
@@ -51,6 +53,9 @@ namespace PDADemo
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing && components != null)
+				components.Dispose();
+			base.Dispose(disposing);
 		}
 	}
 }

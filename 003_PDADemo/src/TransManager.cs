@@ -9,7 +9,11 @@ namespace PDADemo
     /// </summary>
     public enum TransStatus
     {
-        DOWNLOAD_ACK_SUCCESS,
+        Start,
+        Succeed,
+        Faild,
+        Success = Succeed,
+        DOWNLOAD_ACK_SUCCESS = 3,
         DOWNLOAD_ACK_FAIL,
         DOWNLOAD_ACK_EXCEPTION,
         DOWNLOAD_SUCCESS,
@@ -41,7 +45,15 @@ namespace PDADemo
     /// </summary>
     public enum TransType
     {
-        DOWNLOAD_FILE,
+        Stop,
+        DownSysUser,
+        Upload,
+        Update,
+        GetTimer,
+        UploadScan = Upload,
+        DownloadSysUser = DownSysUser,
+        SysUpdate = Update,
+        DOWNLOAD_FILE = 5,
         MOVE_BLOCK,
         COMMIT_FILE,
         UPLOAD_FILE,
@@ -54,19 +66,4 @@ namespace PDADemo
     /// re-enable buttons.
     /// </summary>
     public delegate void TransactNotifyEventHandler(object sender, TransNotifyEventArgs args);
-
-    public class TransManager
-    {
-        public void Stop() {}
-        public void Send(TransType type) {}
-
-        public event TransactNotifyEventHandler TransNotify;
-
-        protected virtual void OnTransNotify(TransNotifyEventArgs args)
-        {
-            // The null-conditional call lets a notification be raised safely when no view has
-            // subscribed.
-            TransNotify?.Invoke(this, args);
-        }
-    }
 }

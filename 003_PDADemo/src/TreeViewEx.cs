@@ -12,22 +12,12 @@ namespace PDADemo
 	{
 		protected override void OnParentChanged(EventArgs e)
 		{
+			base.OnParentChanged(e);
 		}
 
 		protected override void Dispose(bool disposing)
 		{
+			base.Dispose(disposing);
 		}
-	}
-}
-
-namespace System.Windows.Forms
-{
-	/// <summary>
-	/// Declared in System.Windows.Forms so tree node click code can use this name on the Compact
-	/// Framework.
-	/// </summary>
-	public class TreeNodeMouseClickEventArgs : MouseEventArgs
-	{
-		public TreeNode Node { set {} }
 	}
 }

@@ -5,6 +5,8 @@ namespace System.Windows.Forms
     /// <summary>
     /// Mouse event arguments extended with the tapped item and subitem index. The wheel delta is
     /// always 0.
+    /// Declared in System.Windows.Forms to supply the item click arguments the Compact Framework
+    /// lacks.
     /// </summary>
     public class ListViewItemMouseClickEventArgs : MouseEventArgs
     {

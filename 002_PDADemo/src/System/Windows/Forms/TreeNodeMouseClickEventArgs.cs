@@ -5,6 +5,8 @@ namespace System.Windows.Forms
 {
     /// <summary>
     /// TreeNode鼠标点击事件参数
+    /// Declared in System.Windows.Forms so tree node click code can use this name on the Compact
+    /// Framework.
     /// </summary>
     public class TreeNodeMouseClickEventArgs : MouseEventArgs
     {
