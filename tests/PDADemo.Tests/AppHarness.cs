@@ -30,6 +30,7 @@ namespace PDADemo.Tests
             File.WriteAllText(Path.Combine(DeviceDir, "device.txt"), device);
             Environment.SetEnvironmentVariable("PDADEMO_DEVICE", DeviceDir);
             if (newDatabase) File.Delete(Path.Combine(ExeDir, "PDADEMO.sdf"));
+            NetworkManager before = GlobalCache.Instance.NetworkMgr;
             ManualResetEvent loaded = new ManualResetEvent(false);
             Exception error = null;
             thread = new Thread(() =>
@@ -47,7 +48,10 @@ namespace PDADemo.Tests
             thread.Start();
             Assert.True(loaded.WaitOne(30000), "MainForm did not load");
             Assert.Null(error);
-            Run(() => { });
+            // LoginView connects on a new NetworkManager and unhooks once the connect has ended.
+            NetworkManager login = GlobalCache.Instance.NetworkMgr;
+            if (login != before)
+                WaitFor(() => typeof(NetworkManager).GetField("ConnectNotify", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(login) == null, "the login connect");
         }
 
         private void AnswerMessageBoxes()
