@@ -23,6 +23,7 @@ namespace PDADemo.Tests
         public DialogResult Answer = DialogResult.Yes;
         public MainForm Form;
         private readonly Thread thread;
+        private NetworkManager mainNetwork;
 
         public App(bool newDatabase = false, string device = "")
         {
@@ -30,7 +31,6 @@ namespace PDADemo.Tests
             File.WriteAllText(Path.Combine(DeviceDir, "device.txt"), device);
             Environment.SetEnvironmentVariable("PDADEMO_DEVICE", DeviceDir);
             if (newDatabase) File.Delete(Path.Combine(ExeDir, "PDADEMO.sdf"));
-            NetworkManager before = GlobalCache.Instance.NetworkMgr;
             ManualResetEvent loaded = new ManualResetEvent(false);
             Exception error = null;
             thread = new Thread(() =>
@@ -38,6 +38,7 @@ namespace PDADemo.Tests
                 try { Form = new MainForm(); } catch (Exception e) { error = e; loaded.Set(); return; }
                 GlobalCache.Instance.ParentForm = Form;
                 Form.Load += (s, e) => loaded.Set();
+                mainNetwork = GlobalCache.Instance.NetworkMgr;
                 System.Windows.Forms.Timer answerer = new System.Windows.Forms.Timer { Interval = 50 };
                 answerer.Tick += (s, e) => AnswerMessageBoxes();
                 answerer.Start();
@@ -48,10 +49,17 @@ namespace PDADemo.Tests
             thread.Start();
             Assert.True(loaded.WaitOne(30000), "MainForm did not load");
             Assert.Null(error);
-            // LoginView connects on a new NetworkManager and unhooks once the connect has ended.
-            NetworkManager login = GlobalCache.Instance.NetworkMgr;
-            if (login != before)
-                WaitFor(() => typeof(NetworkManager).GetField("ConnectNotify", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(login) == null, "the login connect");
+            WaitForLoginConnect();
+        }
+
+        /// <summary>
+        /// LoginView connects on a new NetworkManager and, once the connect has ended, clears its
+        /// boxes and unhooks.
+        /// </summary>
+        public void WaitForLoginConnect()
+        {
+            WaitFor(() => GlobalCache.Instance.NetworkMgr == mainNetwork || typeof(NetworkManager).GetField("ConnectNotify",
+                BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GlobalCache.Instance.NetworkMgr) == null, "the login connect");
         }
 
         private void AnswerMessageBoxes()
@@ -99,13 +107,16 @@ namespace PDADemo.Tests
 
         public void WaitForMessage(string text, int seconds = 15)
         {
-            WaitFor(() => { lock (Messages) return Messages.Contains(text); }, "message " + text, seconds);
+            WaitFor(() => { lock (Messages) return Messages.Contains(text); }, "message " + text + " after [" + string.Join(", ", Messages) + "]", seconds);
         }
+
+        public void ClearMessages() { lock (Messages) Messages.Clear(); }
 
         public void SetDevice(string content) { File.WriteAllText(Path.Combine(DeviceDir, "device.txt"), content); }
 
         public void Login(string user = "11111", string password = "11111")
         {
+            WaitForLoginConnect();
             Run(() => { Get<TextBox>(View, "txtUserID").Text = user; Get<TextBox>(View, "txtPassword").Text = password; });
             Click("btnLogin");
         }
@@ -122,6 +133,9 @@ namespace PDADemo.Tests
         public void Dispose()
         {
             Close();
+            // A view that failed to connect stays hooked to the transfer jobs (as the program does);
+            // its form is gone now, so the next test starts without it.
+            typeof(TransManager).GetField("TransNotify", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(GlobalCache.Instance.TransMgr, null);
             try { Directory.Delete(DeviceDir, true); } catch (IOException) { }
         }
     }

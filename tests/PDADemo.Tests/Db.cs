@@ -14,6 +14,18 @@ namespace PDADemo.Tests
             finally { conn.Close(); }
         }
 
+        /// <summary>Makes the database as a first start does, where there is none, and empties ScanForm.</summary>
+        public static void ClearScans()
+        {
+            if (!File.Exists(Path.Combine(App.ExeDir, "PDADEMO.sdf")))
+            {
+                DatabaseManager manager = new DatabaseManager();
+                manager.CreateDatabase();
+                manager.CreateDataTable();
+            }
+            Scalar("delete from ScanForm");
+        }
+
         public static int Count(string where) { return System.Convert.ToInt32(Scalar("select count(*) from " + where)); }
     }
 }
