@@ -60,7 +60,7 @@ namespace PDADemo
             }
             // The address box is multiline, so Enter would insert a line break into the stored
             // address.
-            if (this.txtDataSrv.Text.IndexOf('\r') > -1)
+            if (this.txtDataSrv.Text.IndexOf('\n') > -1)
             {
                 MessageBox.Show("服务地址不能包含回车字符!", "系统提示!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
                 this.txtDataSrv.Focus();

@@ -47,10 +47,12 @@ namespace PDADemo.Tests
                     app.Run(() => address.Text = " ");
                     app.Click("btnSave");
                     Assert.Equal("服务地址不能为空!", app.LastMessage);
-                    app.Run(() => address.Text = "http://a\r\nb");
+                    string before = File.ReadAllText(Path.Combine(App.ExeDir, "PDADemo.ini"));
+                    app.Run(() => address.Text = "http://a\nb");
                     app.Click("btnSave");
                     Assert.Equal("服务地址不能包含回车字符!", app.LastMessage);
                     Assert.Same(view, app.View);
+                    Assert.Equal(before, File.ReadAllText(Path.Combine(App.ExeDir, "PDADemo.ini")));
 
                     app.Run(() => { address.Text = "http://127.0.0.1:18099/PDAService.asmx"; uploadType.SelectedIndex = 1; gps.Checked = true; });
                     app.Click("btnSave");
