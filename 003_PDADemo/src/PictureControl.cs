@@ -14,7 +14,7 @@ namespace PDADemo
 		private int imageIndex;
 		private Image image;
 
-		public int ImageIndex { get { return imageIndex; } set { imageIndex = value; Invalidate(); } }
+		public int ImageIndex { set { imageIndex = value; Invalidate(); } }
 		public Image BackgroundImage { set { image = value; Invalidate(); } }
 
         /// <summary>

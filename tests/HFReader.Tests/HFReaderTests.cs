@@ -8,8 +8,8 @@ using Xunit;
 namespace HFReader.Tests
 {
     /// <summary>
-    /// Job 13: HFReaderAPI against the reader stand-in, each test in its own temporary folder made the
-    /// working directory so that "COM3:" resolves there (the tests of one class run one at a time).
+    /// These tests drive HFReaderAPI against the reader stand-in, each test in its own temporary folder
+    /// made the working directory so that "COM3:" resolves there (the tests of one class run one at a time).
     /// </summary>
     public class HFReaderTests : IDisposable
     {

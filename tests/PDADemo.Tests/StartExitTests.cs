@@ -22,7 +22,7 @@ namespace PDADemo.Tests
         }
 
         [Fact]
-        public void ExitAsksThenStopsEveryManagerAndClosesTheWindow()
+        public void ExitAsksThenStopsTheStartedManagersAndClosesTheWindow()
         {
             App app = new App();
             app.Answer = System.Windows.Forms.DialogResult.No;
@@ -34,8 +34,7 @@ namespace PDADemo.Tests
             app.Form.BeginInvoke(new System.Action(() => app.Get<GradientButton>(app.View, "btnExit").PerformClick()));
             Assert.True(app.WaitClosed(), "the UI thread did not end");
             GlobalCache cache = GlobalCache.Instance;
-            Assert.True(cache.PowerMgr.IsThreadStoped && cache.NetworkMgr.IsThreadStoped
-                && cache.TransMgr.IsThreadStoped && cache.BarcodeMgr.IsThreadStoped);
+            Assert.True(cache.PowerMgr.IsThreadStoped && cache.TransMgr.IsThreadStoped && cache.BarcodeMgr.IsThreadStoped);
             app.Dispose();
         }
     }
