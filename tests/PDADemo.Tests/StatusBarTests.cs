@@ -16,11 +16,6 @@ namespace PDADemo.Tests
             app.Run(() => typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(app.Form, value));
         }
 
-        static int ImageIndex(PictureControl control)
-        {
-            return (int)typeof(PictureControl).GetField("imageIndex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
-        }
-
         [Fact]
         public void StatusBarFollowsTheDevice()
         {
@@ -31,28 +26,28 @@ namespace PDADemo.Tests
                 foreach (int[] band in bands)
                 {
                     app.SetDevice("acLine=" + band[0] + "\nbattery=" + band[1]);
-                    app.WaitFor(() => ImageIndex(battery) == band[2], "battery image " + band[2]);
+                    app.WaitFor(() => app.Get<int>(battery, "imageIndex") == band[2], "battery image " + band[2]);
                 }
                 app.SetDevice("acLine=0\nbattery=7");
                 app.WaitForMessage("电量太低，请注意换电池");
 
                 PictureControl net = app.Get<PictureControl>(app.Form, "netStatus");
                 app.SetDevice("network=0");
-                app.WaitFor(() => ImageIndex(net) == (int)NetImageType.NoConnect, "no network image");
+                app.WaitFor(() => app.Get<int>(net, "imageIndex") == (int)NetImageType.NoConnect, "no network image");
                 app.SetDevice("network=1");
-                app.WaitFor(() => ImageIndex(net) == (int)NetImageType.WlanConnected, "WLAN image");
+                app.WaitFor(() => app.Get<int>(net, "imageIndex") == (int)NetImageType.WlanConnected, "WLAN image");
 
                 PictureControl signal = app.Get<PictureControl>(app.Form, "signalStatus");
                 app.SetDevice("wlanSignal=-75");
                 SetField(app, "signalCount", 29);
-                app.WaitFor(() => ImageIndex(signal) == (int)SignalImageType.Normal, "WLAN signal image");
+                app.WaitFor(() => app.Get<int>(signal, "imageIndex") == (int)SignalImageType.Normal, "WLAN signal image");
                 app.SetDevice("wlanPower=0\ngsmPower=1\ngsmSignal=25");
                 SetField(app, "signalCount", 29);
-                app.WaitFor(() => ImageIndex(signal) == (int)SignalImageType.Strong, "GSM signal image");
+                app.WaitFor(() => app.Get<int>(signal, "imageIndex") == (int)SignalImageType.Strong, "GSM signal image");
 
                 app.SetDevice("keyboard=1");
                 app.Key(Keys.None, 234);
-                Assert.Equal(2, ImageIndex(app.Get<PictureControl>(app.Form, "capStatus")));
+                Assert.Equal(2, app.Get<int>(app.Get<PictureControl>(app.Form, "capStatus"), "imageIndex"));
 
                 Label clock = app.Get<Label>(app.Form, "timeStatus");
                 app.WaitFor(() => clock.Text == DateTime.Now.ToString("T"), "the clock");
