@@ -7,7 +7,7 @@ namespace HFReader
 {
     /// <summary>
     /// Driver for the contactless reader; every card command is one request/response over the port,
-    /// returning 0 on success, -1 on timeout, -2 on an echo mismatch or a checksum failure, or the
+    /// returning 0 on success, -1 on timeout, -2 on an echo mismatch, a broken frame or a checksum failure, or the
     /// reader's own status byte.
     /// </summary>
     public class HFReaderAPI:IDisposable
@@ -82,8 +82,6 @@ namespace HFReader
             byte[] pack = port.Package(data.ToArray());
             // A timeout of 5 seconds applies to this and every other command.
             byte[] rpack = port.Send(pack, 5, out errorcode);
-            // Send can return null with errorcode 0 when the frame lacks its start or end byte, so
-            // rpack[0] would then throw.
             if (errorcode == 0)
             {
                 if (rpack[0] == Command.SET_TYPE_A)

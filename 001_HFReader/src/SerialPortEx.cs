@@ -13,7 +13,7 @@ namespace HFReader
     {
         private SerialPort com;
         /// <summary>
-        /// Fixed 100-byte buffer; a longer unescaped reply would overrun it.
+        /// Starts at 100 bytes and grows to hold a longer reply.
         /// </summary>
         private byte[] byteActualReceiveData = new byte[100]; //实际接收到的数据
         private Int32 intReceiveDataLen = 0; //实际收到的字节长度
@@ -92,12 +92,16 @@ namespace HFReader
                 return null;
             }
             byte[] rpackage = null;
-            // A zero-length receive returns null with errorcode still 0.
+            // A zero-length receive is no reply: null with errorcode -1.
             if (intReceiveDataLen > 0)
             {
                 rpackage = new byte[intReceiveDataLen];
                 Buffer.BlockCopy(byteActualReceiveData, 0, rpackage, 0, intReceiveDataLen);
                 rpackage = Unpackage(rpackage, out errorcode);
+            }
+            else
+            {
+                errorcode = -1;
             }
             return rpackage;
         }
@@ -137,14 +141,17 @@ namespace HFReader
                 bytelist.Add(data[i]);
                 sum += data[i];
             }
+            if (sum % 256 == 0x02 || sum % 256 == 0x03 || sum % 256 == 0x10)
+            {
+                bytelist.Add(0X10);
+            }
             bytelist.Add((byte)(sum % 256));
             bytelist.Add(0X03);
             return bytelist.ToArray();            
         }        
 
         /// <summary>
-        /// Takes an already unescaped frame; a missing start or end byte returns null without
-        /// setting error.
+        /// Takes an already unescaped frame; a missing start or end byte returns null with error -2.
         /// </summary>
         public byte[] Unpackage(byte[] data, out int error)
         {
@@ -160,6 +167,7 @@ namespace HFReader
             endIndex = data.Length;
             if (data[beginIndex] != 0x02 || data[endIndex - 1] != 0x03)
             {
+                error = -2;
                 return null;
             }
             byte[] newData = new byte[data.Length - 2];
@@ -196,6 +204,10 @@ namespace HFReader
             System.Threading.Thread.Sleep(100);
             byte[] receiveData = new byte[com.BytesToRead];                          
             com.Read(receiveData, 0, receiveData.Length);                                            
+            if (receiveData.Length > byteActualReceiveData.Length)
+            {
+                byteActualReceiveData = new byte[receiveData.Length];
+            }
             int i;
             int j = 0;
             int modiflag = 0;

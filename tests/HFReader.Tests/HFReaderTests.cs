@@ -81,12 +81,14 @@ namespace HFReader.Tests
                 byte[] data;
                 Assert.Equal(1, api.Read(64, out data));
                 Assert.Null(data);
+                // This request's checksum is 0x10, so it goes escaped.
+                Assert.Equal(1, api.Read(0xC1, out data));
                 api.Close();
             }
         }
 
         [Fact]
-        public void BadChecksumThenNoAnswer()
+        public void BadFramesThenNoAnswer()
         {
             Process pty = Reader.StartPty(dir, "peer");
             try
@@ -94,14 +96,32 @@ namespace HFReader.Tests
                 using (FileStream peer = new FileStream("peer", FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 0))
                 {
                     Assert.True(api.Open(3));
-                    // Answers the first request once, with checksum 00 where 2D is due.
+                    // Answers the first request with checksum 00 where 2D is due, the second without
+                    // its end byte, the third with 120 payload bytes.
+                    byte[] longReply = new byte[126];
+                    longReply[0] = 0x02;
+                    longReply[3] = 122;
+                    longReply[4] = 0x29;
+                    for (int i = 6; i < 124; i++)
+                    {
+                        longReply[i] = 0x41;
+                    }
+                    longReply[124] = (byte)((122 + 0x29 + 118 * 0x41) % 256);
+                    longReply[125] = 0x03;
                     Thread answer = new Thread(() =>
                     {
-                        peer.ReadByte();
+                        // Each Sleep request is 8 bytes: 02 00 00 10 03 29 2C 03.
+                        peer.ReadExactly(new byte[8]);
                         peer.Write(new byte[] { 0x02, 0x00, 0x00, 0x04, 0x29, 0x00, 0x00, 0x03 }, 0, 8);
+                        peer.ReadExactly(new byte[8]);
+                        peer.Write(new byte[] { 0x02, 0x00, 0x00, 0x04, 0x29, 0x00, 0x2D }, 0, 7);
+                        peer.ReadExactly(new byte[8]);
+                        peer.Write(longReply, 0, longReply.Length);
                     });
                     answer.Start();
                     Assert.Equal(-2, api.Sleep());
+                    Assert.Equal(-2, api.Sleep());
+                    Assert.Equal(0, api.Sleep());
                     answer.Join();
                     Assert.Equal(-1, api.Sleep());
                     api.Close();

@@ -1,10 +1,9 @@
 // Stands in for the contactless card reader on the handheld's serial port: a socat pseudo-terminal pair
 // whose COM3: end is the port HFReaderAPI opens; the other end is answered here as a reader holding one
 // card of 64 blocks of 16 bytes. Frames: 02 00 00 len payload checksum 03, len = payload length + 2,
-// checksum = (len + payload) % 256, 0x10 before any 0x02, 0x03 or 0x10 (requests carry the checksum
-// unescaped, as SerialPortEx sends it). A reply payload is the echoed command, a status (0 ok, 1 bad block,
-// data or UID, 2 bad checksum, 3 unknown command) and data. Wallet values are 4 bytes little-endian, kept
-// in a value-block layout.
+// checksum = (len + payload) % 256, 0x10 before any 0x02, 0x03 or 0x10 in len, payload or checksum. A
+// reply payload is the echoed command, a status (0 ok, 1 bad block, data or UID, 2 bad checksum, 3 unknown
+// command) and data. Wallet values are 4 bytes little-endian, kept in a value-block layout.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -124,7 +123,7 @@ namespace HFReaderDevice
                 data[i] = (byte)NextUnescaped();
                 sum += data[i];
             }
-            int checksum = Next();
+            int checksum = NextUnescaped();
             ok = zeros == 0 && checksum == sum % 256 && Next() == 0x03;
             return data;
         }
