@@ -54,8 +54,10 @@ namespace PDADemo
 
                 // The engine uses the same connection string as later connections, so the password
                 // the file is created with matches the one SQLHelper opens it with.
-                SqlCeEngine engine = new SqlCeEngine(SQLHelper.ConnectionString);
-                engine.CreateDatabase();
+                using (SqlCeEngine engine = new SqlCeEngine(SQLHelper.ConnectionString))
+                {
+                    engine.CreateDatabase();
+                }
                 return true;
             }
             catch (Exception ex)

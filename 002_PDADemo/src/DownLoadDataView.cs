@@ -41,10 +41,10 @@ namespace PDADemo
             if (e.ConnectResult != ConnState.Connecting)
             {
                 GlobalCache.Instance.NetworkMgr.ConnectNotify -= ConnectNotify;
-                GlobalCache.Instance.TransMgr.TransNotify += TransactNotify;
 
                 if (e.ConnectResult == ConnState.ConnectSuccess)
                 {
+                    GlobalCache.Instance.TransMgr.TransNotify += TransactNotify;
                     if (DownloadType == 1)
                     {
                         ParentForm.ShowProgress("正在下载数据...", true);

@@ -298,10 +298,10 @@ namespace PDADemo
             else
                 rTest.Offset(0, (int)((rTest.Height - sFont.Height) / 2));
 
-            if (bPressed)
+            if (pressed)
             {
-                // Shifts the text 1 px right and down while held. Only a mouse press sets
-                // bPressed; keys do not.
+                // Shifts the text 1 px right and down while pressed, by the pointer or by Enter or
+                // Space.
                 rTest.Offset(1, 1);
             }
 

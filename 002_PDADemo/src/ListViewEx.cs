@@ -65,9 +65,15 @@ namespace PDADemo
         private int WM_Notify_Handler(IntPtr hwnd, uint msg, uint wParam, int lParam, ref bool handled)
         {
             Win32.NMHDR nmhdr = new Win32.NMHDR();
-            // lParam points to the NMHDR header shared by all notifications. Only its code is
-            // read.
+            // lParam points to the NMHDR header shared by all notifications. Only its sender and
+            // code are read.
             Marshal.PtrToStructure((IntPtr)lParam, nmhdr);
+
+            // The parent also gets the notifications of its other controls.
+            if (nmhdr.hwndFrom != this.Handle)
+            {
+                return 0;
+            }
 
 
             switch (nmhdr.code)

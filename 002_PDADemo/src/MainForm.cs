@@ -113,7 +113,7 @@ namespace PDADemo
         int upladCount = 0;
         int uploadGPSCount = 0;
         int scanCount = 0;
-        DateTime lastAlertTime = DateTime.Now;
+        DateTime lastAlertTime = DateTime.MinValue;
         BaseView currentView = null;
         /// <summary>
         /// 上报进度条
@@ -584,7 +584,7 @@ namespace PDADemo
                 {
                     // The alert repeats only while the battery stays at or below 7 percent off
                     // mains power, and only after the interval since the last alert has passed.
-                    if (DateTime.Now - lastAlertTime > new TimeSpan(600))
+                    if (DateTime.Now - lastAlertTime > new TimeSpan(0, 10, 0))
                     {
                         // Alert once again without unlimit alertness
                         // DateTime.MaxValue now
@@ -634,6 +634,10 @@ namespace PDADemo
             // "T" is the long time pattern of the current culture.
             this.timeStatus.Text = DateTime.Now.ToString("T");
             //DJ300 非多扫状态下扫描键长时间按下会自动进入连续扫描，10秒自动切回
+            if (!GlobalCache.Instance.BarcodeMgr.IsContinuousMode)
+            {
+                scanCount = 0;
+            }
             if (++scanCount >= 10)
             {
                 if (GlobalCache.Instance.BarcodeMgr.IsContinuousMode)

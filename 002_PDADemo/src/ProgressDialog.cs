@@ -170,6 +170,8 @@ namespace PDADemo
                 {
                     components.Dispose();
                 }
+                backBmp.Dispose();
+                foreBmp.Dispose();
             }
             base.Dispose( disposing );
         }

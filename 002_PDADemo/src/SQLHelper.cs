@@ -220,10 +220,10 @@ namespace PDADemo
                 cmd.Connection = m_conn;
             }
 
+            // Parameters left by an earlier call that threw are dropped before this call's are added.
+            cmd.Parameters.Clear();
             if (cmdParms != null)
             {
-                // Parameters are appended, so the command must have none left over from an earlier
-                // call.
                 cmd.Parameters.AddRange(cmdParms);
             }
             if (cmd.CommandText.Equals(cmdText))
@@ -231,14 +231,11 @@ namespace PDADemo
             }
             else
             {
-                // The text and the transaction are set together. When the text equals the previous
-                // call's, both are kept from that call.
+                // When the text equals the previous call's, it is kept.
                 cmd.CommandText = cmdText;
-                if (trans != null)
-                {
-                    cmd.Transaction = trans;
-                }
             }
+            // Each call runs in its own transaction, or in none.
+            cmd.Transaction = trans;
         }
 
         /// <summary>

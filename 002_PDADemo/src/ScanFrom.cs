@@ -96,16 +96,21 @@ namespace PDADemo
             SqlCeDataReader reader = SQLHelper.ExecuteReader(SQL_SELECT_BY_STATUS, null);
             ScanFormEntity item = null;
 
-            while (reader.Read())
+            try
             {
-                item = new ScanFormEntity();
-                item.Barcode = reader.GetString(0);
-                item.UserID = reader.GetString(1);
-                item.ScanDate = reader.GetDateTime(2).ToString("yyyy-MM-dd HH:mm:ss");
-                scanForms.Add(item);
+                while (reader.Read())
+                {
+                    item = new ScanFormEntity();
+                    item.Barcode = reader.GetString(0);
+                    item.UserID = reader.GetString(1);
+                    item.ScanDate = reader.GetDateTime(2).ToString("yyyy-MM-dd HH:mm:ss");
+                    scanForms.Add(item);
+                }
             }
-
-            reader.Close();
+            finally
+            {
+                reader.Close();
+            }
             return scanForms;
         }
 
@@ -173,16 +178,21 @@ namespace PDADemo
                 SqlCeDataReader reader = SQLHelper.ExecuteReader(SQL_SELECT_BY_SCANID, paras);
                 ScanFormEntity item = null;
 
-                while (reader.Read())
+                try
                 {
-                    item = new ScanFormEntity();
-                    item.Barcode = reader.GetString(0);
-                    item.UserID = reader.GetString(1);
-                    item.ScanDate = reader.GetDateTime(2).ToString("yyyy-MM-dd HH:mm:ss");
-                    uploadMsgQueue.Add(reader.GetInt64(3), item);
+                    while (reader.Read())
+                    {
+                        item = new ScanFormEntity();
+                        item.Barcode = reader.GetString(0);
+                        item.UserID = reader.GetString(1);
+                        item.ScanDate = reader.GetDateTime(2).ToString("yyyy-MM-dd HH:mm:ss");
+                        uploadMsgQueue.Add(reader.GetInt64(3), item);
+                    }
                 }
-
-                reader.Close();
+                finally
+                {
+                    reader.Close();
+                }
             }
         }
     }

@@ -126,13 +126,14 @@ namespace PDADemo
                     if (-1 == chkIndex)
                     {
                         System.Windows.Forms.ListViewItem item = new System.Windows.Forms.ListViewItem(new String[] { barcode, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") });
-                        this.lstView.Items.Add(item);
 
                         PDADemo.PDAService.ScanFormEntity model = new PDADemo.PDAService.ScanFormEntity();
                         model.Barcode = barcode;
                         model.UserID = LoginUser.LoginUserID;
 
                         ScanFrom.InsertScanForm(model);
+                        // Listed only once stored, so a failed insert leaves no row behind.
+                        this.lstView.Items.Add(item);
                     }
                     else if (-2 == chkIndex)
                     {
@@ -194,12 +195,11 @@ namespace PDADemo
             if (e.ConnectResult != ConnState.Connecting)
             {
                 GlobalCache.Instance.NetworkMgr.ConnectNotify -= new ConnectNotifyEventHandler(ConnectNotify);
-                // The view subscribes to transfer events even when the connection failed. In that
-                // case no upload is sent from here.
-                GlobalCache.Instance.TransMgr.TransNotify += new TransactNotifyEventHandler(TransNotify);
 
                 if (e.ConnectResult == ConnState.ConnectSuccess)
                 {
+                    // The view follows the transfer events only for the upload it sends.
+                    GlobalCache.Instance.TransMgr.TransNotify += new TransactNotifyEventHandler(TransNotify);
                     ParentForm.ShowProgress("正在上传数据...", true);
                     GlobalCache.Instance.TransMgr.Send(TransType.UploadScan);
                 }

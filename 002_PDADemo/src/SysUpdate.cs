@@ -46,10 +46,12 @@ namespace PDADemo
                 if (buf != null)
                 {
                     buf = ConvertZip.DeCompress(buf);
-                    FileStream stream = new FileStream(updatePath + fileName, FileMode.OpenOrCreate);
-                    stream.Write(buf, 0, buf.Length);
-                    stream.Flush();
-                    stream.Close();
+                    using (FileStream stream = new FileStream(updatePath + fileName, FileMode.OpenOrCreate))
+                    {
+                        stream.Write(buf, 0, buf.Length);
+                        stream.Flush();
+                        stream.Close();
+                    }
                     SetRegistryValue("SysVer", serverVer);
 
                     result = 1;

@@ -205,7 +205,7 @@ namespace PDADemo
                             {
                                 PDAService.PDAService server = Webservice.GetWebservice(1);
                                 DateTime dt = server.GetServerSyncTime();
-                                result = false;
+                                result = true;
                                 bTimerOk = true;
                                 Win32.SYSTEMTIME st = new Win32.SYSTEMTIME(dt);
                                 // The server time is applied as the device's local time.

@@ -61,7 +61,10 @@ namespace System.Data.SqlServerCe
         private SqliteCommand Build()
         {
             SqliteCommand cmd = new SqliteCommand(ToSqlite(commandText), Connection.inner);
-            if (Transaction != null && !Transaction.done)
+            // As in ADO.NET, a command may not run in a transaction that has ended.
+            if (Transaction != null && Transaction.done)
+                throw new InvalidOperationException("The transaction has already been committed or rolled back.");
+            if (Transaction != null)
                 cmd.Transaction = Transaction.inner;
             foreach (SqlCeParameter p in parameters.items)
             {

@@ -84,7 +84,7 @@ namespace System.Data.SqlServerCe
     {
         private readonly SqlCeConnection connection;
         internal readonly SqliteTransaction inner;
-        // Set once committed or rolled back; a command holding this transaction then runs outside it.
+        // Set once committed or rolled back; a command holding this transaction then fails.
         internal bool done;
 
         internal SqlCeTransaction(SqlCeConnection connection, SqliteTransaction inner)
@@ -111,7 +111,7 @@ namespace System.Data.SqlServerCe
         }
     }
 
-    public class SqlCeEngine
+    public class SqlCeEngine : IDisposable
     {
         private readonly string dataSource;
 
@@ -135,6 +135,11 @@ namespace System.Data.SqlServerCe
                 }
                 return 0;
             });
+        }
+
+        // The engine keeps no handle between calls here.
+        public void Dispose()
+        {
         }
     }
 }

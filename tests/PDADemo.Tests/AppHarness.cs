@@ -133,8 +133,8 @@ namespace PDADemo.Tests
         public void Dispose()
         {
             Close();
-            // A view that failed to connect stays hooked to the transfer jobs (as the program does);
-            // its form is gone now, so the next test starts without it.
+            // A view left while its job runs stays hooked to the transfer jobs, and so does a
+            // test's own handler; the form is gone now, so the next test starts without them.
             typeof(TransManager).GetField("TransNotify", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(GlobalCache.Instance.TransMgr, null);
             try { Directory.Delete(DeviceDir, true); } catch (IOException) { }
         }

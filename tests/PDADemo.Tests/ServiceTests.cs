@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using PDADemo.Config;
@@ -119,11 +120,14 @@ namespace PDADemo.Tests
         [Fact]
         public void ClockIsSyncedAfterTheLoginConnect()
         {
+            List<TransStatus> sync = new List<TransStatus>();
+            GlobalCache.Instance.TransMgr.TransNotify += (s, e) => { if (e.TransactType == TransType.GetTimer) lock (sync) sync.Add(e.TransactStatus); };
             using (new Service())
             using (App app = new App())
             {
                 app.WaitFor(() => File.Exists(Path.Combine(app.DeviceDir, "coredll.log"))
                     && File.ReadAllText(Path.Combine(app.DeviceDir, "coredll.log")).Contains("SetLocalTime"), "the clock sync");
+                app.WaitFor(() => { lock (sync) return sync.Contains(TransStatus.Succeed); }, "the clock sync reported as done");
             }
         }
 
@@ -155,6 +159,12 @@ namespace PDADemo.Tests
                     app.ClearMessages();
                     app.Click("btnUpdate");
                     app.WaitForMessage("网络连接失败！");
+                    // Tried again once connected, the failed job is reported once.
+                    app.SetDevice("network=1");
+                    app.Click("btnUpdate");
+                    app.WaitForMessage("下载数据失败!");
+                    Thread.Sleep(1000);
+                    lock (app.Messages) Assert.Single(app.Messages, m => m == "下载数据失败!");
                 }
             }
             finally

@@ -30,6 +30,12 @@ namespace PDADemo.Tests
                 }
                 app.SetDevice("acLine=0\nbattery=7");
                 app.WaitForMessage("电量太低，请注意换电池");
+                // No second alert within ten minutes of the first.
+                app.SetDevice("acLine=0\nbattery=30");
+                app.WaitFor(() => app.Get<int>(battery, "imageIndex") == 4, "battery image 4");
+                app.SetDevice("acLine=0\nbattery=6");
+                app.WaitFor(() => app.Get<int>(battery, "imageIndex") == 5, "battery image 5");
+                lock (app.Messages) Assert.Single(app.Messages, m => m == "电量太低，请注意换电池");
 
                 PictureControl net = app.Get<PictureControl>(app.Form, "netStatus");
                 app.SetDevice("network=0");

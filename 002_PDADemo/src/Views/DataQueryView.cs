@@ -38,15 +38,17 @@ namespace PDADemo.Views
             lstView.Columns.Add(columnHeader2);
 
             title = "PDA数据采集演示程序--数据查看";
+            this.ResumeLayout(false);
         }
 
         private void LoadData()
         {
             string sql = string.Format("select Barcode, ScanDate from ScanForm where Status = {0}", queryType);
 
+            SqlCeDataReader dr = null;
             try
             {
-                SqlCeDataReader dr = SQLHelper.ExecuteReader(sql, null);
+                dr = SQLHelper.ExecuteReader(sql, null);
                 ListViewItem lvItem = null;
 
                 while (dr.Read())
@@ -57,7 +59,6 @@ namespace PDADemo.Views
                     lvItem = new ListViewItem(lvSubItems);
                     lstView.Items.Add(lvItem);
                 }
-                dr.Close();
             }
             catch (Exception ex)
             {
@@ -65,6 +66,13 @@ namespace PDADemo.Views
                 GlobalCache.Instance.IsShowMessageBox = true;
                 MessageBox.Show("读取数据出错！", "错误提示", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 GlobalCache.Instance.IsShowMessageBox = false;
+            }
+            finally
+            {
+                if (dr != null)
+                {
+                    dr.Close();
+                }
             }
 
             if (queryType == 0)
