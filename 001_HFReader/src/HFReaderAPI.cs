@@ -7,8 +7,8 @@ namespace HFReader
 {
     /// <summary>
     /// Driver for the contactless reader; every card command is one request/response over the port,
-    /// returning 0 on success, -1 on timeout, -2 on an echo mismatch, a broken frame or a checksum failure, or the
-    /// reader's own status byte.
+    /// returning 0 on success, -1 on timeout, -2 on an echo mismatch, a broken frame or a checksum
+    /// failure, or the reader's own status byte.
     /// </summary>
     public class HFReaderAPI:IDisposable
     {
