@@ -20,7 +20,7 @@ namespace HFReader
         /// <summary>
         /// Set by the receive handler and polled by Send to end the wait.
         /// </summary>
-        private bool boolMark = false;
+        private bool replyReceived = false;
 
         public SerialPortEx()
         { }  
@@ -74,19 +74,19 @@ namespace HFReader
         /// </summary>
         public byte[] Send(byte[] data,int timeout,out int errorcode)
         { 
-            boolMark = false;
+            replyReceived = false;
             errorcode = 0;
             int count = 0;
             timeout *= 1000;
             // Stale input is dropped so the next reply belongs to this request.
             com.DiscardInBuffer();
             com.Write(data, 0, data.Length);
-            while (!boolMark && count < timeout)
+            while (!replyReceived && count < timeout)
             {
                 System.Threading.Thread.Sleep(50);
                 count+=50;
             }
-            if ( count >= timeout && !boolMark)
+            if ( count >= timeout && !replyReceived)
             {
                 errorcode = -1;
                 return null;
@@ -210,7 +210,7 @@ namespace HFReader
             }
             int i;
             int j = 0;
-            int modiflag = 0;
+            int escapePending = 0;
             // Removes escaping: a lone 0x10 is skipped and a second one in a row is kept, so 10 10
             // becomes 10 and 10 02 becomes 02.
             for(i = 0; i < receiveData.Length; i++)
@@ -219,24 +219,24 @@ namespace HFReader
                 {
                     byteActualReceiveData[j] = receiveData[i];
                     j++;
-                    modiflag = 0;
+                    escapePending = 0;
                 }
                 else
                 {
-                    if (modiflag == 0)
+                    if (escapePending == 0)
                     {
-                        modiflag = 1;
+                        escapePending = 1;
                     }
                     else
                     {
                         byteActualReceiveData[j] = receiveData[i];
                         j++;
-                        modiflag = 0;
+                        escapePending = 0;
                     }
                 }
             }
             intReceiveDataLen = j;
-            boolMark = true;                        
+            replyReceived = true;                        
         }  
     }
 }

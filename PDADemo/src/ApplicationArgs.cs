@@ -5,7 +5,7 @@ namespace PDADemo
     /// <summary>
     /// How the login view starts: ALIVE keeps the last user after a short reconnect.
     /// </summary>
-    public enum PorgramAction
+    public enum ProgramAction
     {
         ALIVE,
         NEW_INSTANCE
@@ -19,7 +19,7 @@ namespace PDADemo
         public string OperatorID;
         public DateTime OperatingDate;
         public string SoftVersion;
-        public PorgramAction Action;
+        public ProgramAction Action;
     }
 
     public class MonoUtility

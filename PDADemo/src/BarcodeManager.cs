@@ -19,7 +19,7 @@ namespace PDADemo
 			get { return Urovo.I60X0.GetScanTriggerMode() == 1; }
 			set { Urovo.I60X0.SetScanTriggerMode(value ? 1 : 0); }
 		}
-		public bool IsThreadStoped { get; private set; } = true;
+		public bool IsThreadStopped { get; private set; } = true;
 
 		/// <summary>
 		/// Reads barcodes from the device's scanner on a background thread until Stop.
@@ -27,7 +27,7 @@ namespace PDADemo
 		public void Start()
 		{
 			stopping = false;
-			IsThreadStoped = false;
+			IsThreadStopped = false;
 			System.Threading.Thread th = new System.Threading.Thread(delegate()
 			{
 				while (!stopping)
@@ -38,7 +38,7 @@ namespace PDADemo
 					else
 						System.Threading.Thread.Sleep(100);
 				}
-				IsThreadStoped = true;
+				IsThreadStopped = true;
 			});
 			th.IsBackground = true;
 			th.Start();

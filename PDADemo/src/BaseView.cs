@@ -101,9 +101,9 @@ namespace PDADemo
         /// <summary>
         /// 在发生GPS定位事件后
         /// </summary>
-        /// <param name="longtitude">经度</param>
+        /// <param name="longitude">经度</param>
         /// <param name="latitude">纬度</param>
-        public virtual void OnSetGPSPoint(double longtitude, double latitude)
+        public virtual void OnSetGPSPoint(double longitude, double latitude)
         {
             return;
         }

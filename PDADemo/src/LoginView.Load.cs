@@ -19,19 +19,19 @@ namespace PDADemo
 				DisplayVersion(); 
 			
 			// 系统启动路由
-			ApplicationArgs porgramLaunch = new ApplicationArgs();
-			porgramLaunch.OperatorID = txtUserID.Text;
-			porgramLaunch.OperatingDate = DateTime.Now;
-			porgramLaunch.SoftVersion = Win32.GetVersion();
+			ApplicationArgs programLaunch = new ApplicationArgs();
+			programLaunch.OperatorID = txtUserID.Text;
+			programLaunch.OperatingDate = DateTime.Now;
+			programLaunch.SoftVersion = Win32.GetVersion();
 			GlobalCache.Instance.IsShowMessageBox = true;
 			GlobalCache.Instance.ParentForm.CurrentView.OnSetGPSPoint(0.0, 0.0);
 			// 一分钟内断网再连接, 避免重新登录
 			if (DateTime.Now.Ticks - LoginUser.connTick < TimeSpan.TicksPerMinute)
-				porgramLaunch.Action = PorgramAction.ALIVE;
+				programLaunch.Action = ProgramAction.ALIVE;
 			else
-				porgramLaunch.Action = PorgramAction.NEW_INSTANCE;
+				programLaunch.Action = ProgramAction.NEW_INSTANCE;
 			
-            if (porgramLaunch.Action == PorgramAction.NEW_INSTANCE) 
+            if (programLaunch.Action == ProgramAction.NEW_INSTANCE) 
 				LoginUser.ClearGlobalData();
 			
 			// 判断网络是否处于连接状态
@@ -41,7 +41,7 @@ namespace PDADemo
 				GlobalCache.Instance.NetworkMgr.ConnectNotify += new ConnectNotifyEventHandler(this.ConnectNotify);
 				GlobalCache.Instance.NetworkMgr.Connect(ConnType.CONN_LOGIN);
 			} else
-				PorgramLaunch(porgramLaunch.Action);
+				ProgramLaunch(programLaunch.Action);
 		}
 
 		public override void OnSetGPSPoint(double longitude, double latitude)

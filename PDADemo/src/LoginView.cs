@@ -45,20 +45,20 @@ namespace PDADemo
                 return;
             ((NetworkManager)sender).ConnectNotify -= new ConnectNotifyEventHandler(this.ConnectNotify);
             // The same choice as OnLoad made: a reconnect within a minute keeps the user.
-            PorgramAction action = (DateTime.Now.Ticks - LoginUser.connTick < TimeSpan.TicksPerMinute)
-                ? PorgramAction.ALIVE : PorgramAction.NEW_INSTANCE;
+            ProgramAction action = (DateTime.Now.Ticks - LoginUser.connTick < TimeSpan.TicksPerMinute)
+                ? ProgramAction.ALIVE : ProgramAction.NEW_INSTANCE;
             if (e.ConnectResult == ConnState.ConnectSuccess)
             {
                 LoginUser.connTick = DateTime.Now.Ticks;
                 GlobalCache.Instance.TransMgr.Send(TransType.GetTimer);
             }
-            PorgramLaunch(action);
+            ProgramLaunch(action);
         }
 
-        private void PorgramLaunch(PorgramAction action)
+        private void ProgramLaunch(ProgramAction action)
         {
             this.txtPassword.Text = "";
-            this.txtUserID.Text = (action == PorgramAction.ALIVE) ? LoginUser.LoginUserID : "";
+            this.txtUserID.Text = (action == ProgramAction.ALIVE) ? LoginUser.LoginUserID : "";
             this.txtUserID.Focus();
         }
 

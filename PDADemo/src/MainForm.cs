@@ -110,7 +110,7 @@ namespace PDADemo
             }
         }
         int signalCount = 0;
-        int upladCount = 0;
+        int uploadCount = 0;
         int uploadGPSCount = 0;
         int scanCount = 0;
         DateTime lastAlertTime = DateTime.MinValue;
@@ -166,7 +166,7 @@ namespace PDADemo
                 this.capStatus.ImageIndex = 0;
 
                 CreateImeMenu();
-                SetCaptrueState();
+                SetCapsState();
                 // 创建数据库
                 DatabaseManager dbManager = new DatabaseManager();
                 // Tables are created only together with a new database file; an existing file is
@@ -205,17 +205,17 @@ namespace PDADemo
                 this.Close();
             }
         }
-        void SetCaptrueState()
+        void SetCapsState()
         {
-            Int32 captureState;
+            Int32 capsState;
             if (Urovo.I60X0.GetDeviceInfo(
                 Urovo.I60X0.DeviceInfoType.KeyBDState,
-                out captureState))
+                out capsState))
             {
                 // Unknown states leave the current image unchanged. Image index 1 is the digit
                 // image and 2 the upper-case image, so the state values do not match the indices
                 // one to one.
-                switch (captureState)
+                switch (capsState)
                 {
                     case 0://小写
                         this.capStatus.ImageIndex = 0;
@@ -253,25 +253,25 @@ namespace PDADemo
                 // Each manager is stopped and awaited in turn, pumping messages so that work its
                 // thread marshalled onto this UI thread can still run and the thread can finish.
                 // The loop has no timeout, so a thread that never stops keeps the form here.
-                while (!GlobalCache.Instance.PowerMgr.IsThreadStoped)
+                while (!GlobalCache.Instance.PowerMgr.IsThreadStopped)
                 {
                     Application.DoEvents();
                     System.Threading.Thread.Sleep(100);
                 }
                 GlobalCache.Instance.NetworkMgr.Stop();
-                while (!GlobalCache.Instance.NetworkMgr.IsThreadStoped)
+                while (!GlobalCache.Instance.NetworkMgr.IsThreadStopped)
                 {
                     Application.DoEvents();
                     System.Threading.Thread.Sleep(100);
                 }
                 GlobalCache.Instance.TransMgr.Stop();
-                while (!GlobalCache.Instance.TransMgr.IsThreadStoped)
+                while (!GlobalCache.Instance.TransMgr.IsThreadStopped)
                 {
                     Application.DoEvents();
                     System.Threading.Thread.Sleep(100);
                 }
                 GlobalCache.Instance.BarcodeMgr.Stop();
-                while (!GlobalCache.Instance.BarcodeMgr.IsThreadStoped)
+                while (!GlobalCache.Instance.BarcodeMgr.IsThreadStopped)
                 {
                     Application.DoEvents();
                     System.Threading.Thread.Sleep(100);
@@ -480,7 +480,7 @@ namespace PDADemo
             // KeyPreview is set, so the form sees keys before the focused control does.
             if (keyValue == (int)234)
             {
-                SetCaptrueState();
+                SetCapsState();
             }
             else
             {
@@ -720,12 +720,12 @@ namespace PDADemo
                 }
                 this.signalStatus.ImageIndex = (int)imageType;
             }
-            upladCount++;
+            uploadCount++;
             // The counter still advances when the upload type is not 1, so the check only passes
             // on multiples of 60 seconds. The reset only happens when an upload is sent.
-            if ((upladCount % 60 == 0) && Configuration.Instance.GetInt("uploadType") == 1)
+            if ((uploadCount % 60 == 0) && Configuration.Instance.GetInt("uploadType") == 1)
             {
-                upladCount = 0;
+                uploadCount = 0;
                 GlobalCache.Instance.TransMgr.Send(TransType.UploadScan);
             }
         }

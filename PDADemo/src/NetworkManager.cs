@@ -12,7 +12,7 @@ namespace PDADemo
 	public class NetworkManager
 	{
         private volatile bool stopping;
-        public bool IsThreadStoped = true;
+        public bool IsThreadStopped = true;
 
         public static string GprsName { get; }
         /// <summary>
@@ -36,7 +36,7 @@ namespace PDADemo
         public void Start()
         {
             stopping = false;
-            IsThreadStoped = false;
+            IsThreadStopped = false;
             System.Threading.Thread th = new System.Threading.Thread(delegate()
             {
                 int last = -1;
@@ -51,7 +51,7 @@ namespace PDADemo
                     }
                     System.Threading.Thread.Sleep(200);
                 }
-                IsThreadStoped = true;
+                IsThreadStopped = true;
             });
             th.IsBackground = true;
             th.Start();
@@ -72,6 +72,6 @@ namespace PDADemo
 					OnConnectNotify(new ConnectNotifyEventArgs(ConnState.ConnectFail, type, EventType.CONNECT));
 			});
 		}
-		public void ReDail(ConnType type) { Connect(type); }
+		public void ReDial(ConnType type) { Connect(type); }
 	}
 }

@@ -10,7 +10,7 @@ namespace PDADemo
   public class PowerManager
   {
       private volatile bool stopping;
-      public bool IsThreadStoped = true;
+      public bool IsThreadStopped = true;
 
       protected virtual void OnPowerNotify(PowerNotifyEventArgs args)
       {
@@ -24,7 +24,7 @@ namespace PDADemo
       public void Start()
       {
           stopping = false;
-          IsThreadStoped = false;
+          IsThreadStopped = false;
           System.Threading.Thread th = new System.Threading.Thread(delegate()
           {
               uint lastAC = uint.MaxValue, lastPercent = uint.MaxValue;
@@ -39,7 +39,7 @@ namespace PDADemo
                   }
                   System.Threading.Thread.Sleep(200);
               }
-              IsThreadStoped = true;
+              IsThreadStopped = true;
           });
           th.IsBackground = true;
           th.Start();

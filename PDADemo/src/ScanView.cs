@@ -7,7 +7,7 @@ using PDADemo.Config;
 namespace PDADemo
 {
     /// <summary>
-    /// Scan screen: every new barcode is added to the list and stored with ScanFrom right away. A
+    /// Scan screen: every new barcode is added to the list and stored with ScanForm right away. A
     /// repeated barcode can be deleted from both after a prompt. S2 uploads or hands the data off,
     /// depending on uploadType.
     /// </summary>
@@ -131,13 +131,13 @@ namespace PDADemo
                         model.Barcode = barcode;
                         model.UserID = LoginUser.LoginUserID;
 
-                        ScanFrom.InsertScanForm(model);
+                        ScanForm.InsertScanForm(model);
                         // Listed only once stored, so a failed insert leaves no row behind.
                         this.lstView.Items.Add(item);
                     }
                     else if (-2 == chkIndex)
                     {
-                        ScanFrom.DeleteScanForm(barcode);
+                        ScanForm.DeleteScanForm(barcode);
                     }
                 }
                 catch (Exception ex)

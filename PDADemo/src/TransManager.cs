@@ -52,10 +52,10 @@ namespace PDADemo
         private System.Collections.Generic.SortedList<long, PDAService.ScanFormEntity> UploadMsgQueue
             = new System.Collections.Generic.SortedList<long, PDAService.ScanFormEntity>();
         private IntPtr[] hEvent = new IntPtr[eventCount];
-        public bool IsThreadStoped = true;
+        public bool IsThreadStopped = true;
         #endregion
 
-        #region contructor and destructor
+        #region constructor and destructor
         public TransManager()
         {
             for (int i = 0; i < eventCount; i++)
@@ -79,14 +79,14 @@ namespace PDADemo
         #endregion
 
         /// <summary>
-        /// Each call starts a new thread running the loop. IsThreadStoped turns true again only
+        /// Each call starts a new thread running the loop. IsThreadStopped turns true again only
         /// when the Stop case is handled.
         /// </summary>
         public bool Start()
         {
-            System.Threading.Thread th = new System.Threading.Thread(new System.Threading.ThreadStart(TransThreadPorc));
+            System.Threading.Thread th = new System.Threading.Thread(new System.Threading.ThreadStart(TransThreadProc));
             th.Start();
-            IsThreadStoped = false;
+            IsThreadStopped = false;
             return true;
         }
 
@@ -99,7 +99,7 @@ namespace PDADemo
 
 
 
-        private void TransThreadPorc()
+        private void TransThreadProc()
         {
 
             while (true)
@@ -114,7 +114,7 @@ namespace PDADemo
                 switch (uiResult)
                 {
                     case ((uint)TransType.Stop):
-                        IsThreadStoped = true;
+                        IsThreadStopped = true;
                         return;
 
                     case ((uint)TransType.DownSysUser):
@@ -147,14 +147,14 @@ namespace PDADemo
                                 // the queue in batches, and result holds the last batch's outcome.
                                 if (Configuration.Instance.GetInt("uploadType") == 0)
                                 {
-                                    result = ScanFrom.UploadScanForm();
+                                    result = ScanForm.UploadScanForm();
                                 }
                                 else
                                 {
-                                    ScanFrom.GetUploadData(UploadMsgQueue);
+                                    ScanForm.GetUploadData(UploadMsgQueue);
                                     while (UploadMsgQueue.Count > 0)
                                     {
-                                        result = ScanFrom.UploadScanForm(UploadMsgQueue);
+                                        result = ScanForm.UploadScanForm(UploadMsgQueue);
                                         if (result == false)//如果出错就立即退出，下次重新开始
                                             break;
                                     }

@@ -78,16 +78,16 @@ namespace PDADemo.Tests
         {
             Db.ClearScans();
             foreach (string code in new[] { "X1", "X1", "X2", "X3" })
-                ScanFrom.InsertScanForm(new ScanFormEntity { Barcode = code, UserID = "11111" });
+                ScanForm.InsertScanForm(new ScanFormEntity { Barcode = code, UserID = "11111" });
             Db.Scalar("update ScanForm set Status = 1 where Barcode = 'X3'");
-            ScanFrom.DeleteScanForm("X1");
+            ScanForm.DeleteScanForm("X1");
             Assert.Equal(0, Db.Count("ScanForm where Barcode = 'X1'"));
 
             SortedList<long, ScanFormEntity> queue = new SortedList<long, ScanFormEntity>();
-            ScanFrom.GetUploadData(queue);
+            ScanForm.GetUploadData(queue);
             Assert.Equal(new[] { "X2" }, new List<ScanFormEntity>(queue.Values).ConvertAll(e => e.Barcode).ToArray());
-            ScanFrom.InsertScanForm(new ScanFormEntity { Barcode = "X4", UserID = "11111" });
-            ScanFrom.GetUploadData(queue);
+            ScanForm.InsertScanForm(new ScanFormEntity { Barcode = "X4", UserID = "11111" });
+            ScanForm.GetUploadData(queue);
             Assert.Equal(new[] { "X2", "X4" }, new List<ScanFormEntity>(queue.Values).ConvertAll(e => e.Barcode).ToArray());
         }
     }

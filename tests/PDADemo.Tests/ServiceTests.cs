@@ -105,8 +105,8 @@ namespace PDADemo.Tests
                     app.WaitFor(() => service.Uploads.Contains("A001,11111,"), "the queued upload");
 
                     // The timer sends the upload every 60 seconds while uploadType is 1.
-                    ScanFrom.InsertScanForm(new PDAService.ScanFormEntity { Barcode = "T001", UserID = "11111" });
-                    app.Run(() => typeof(MainForm).GetField("upladCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(app.Form, 59));
+                    ScanForm.InsertScanForm(new PDAService.ScanFormEntity { Barcode = "T001", UserID = "11111" });
+                    app.Run(() => typeof(MainForm).GetField("uploadCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(app.Form, 59));
                     app.WaitFor(() => service.Uploads.Contains("T001,11111,"), "the timed upload");
                     app.WaitFor(() => Db.Count("ScanForm where Status = 0") == 0, "all rows marked uploaded");
                 }

@@ -14,9 +14,9 @@ namespace PDADemo.Tests
                 Assert.True(File.Exists(Path.Combine(App.ExeDir, "PDADEMO.sdf")));
                 Assert.True(SysUser.LoginCheck("11111", "11111"));
                 GlobalCache cache = GlobalCache.Instance;
-                Assert.False(cache.PowerMgr.IsThreadStoped);
-                Assert.False(cache.TransMgr.IsThreadStoped);
-                Assert.False(cache.BarcodeMgr.IsThreadStoped);
+                Assert.False(cache.PowerMgr.IsThreadStopped);
+                Assert.False(cache.TransMgr.IsThreadStopped);
+                Assert.False(cache.BarcodeMgr.IsThreadStopped);
                 Assert.Equal("PDA数据采集演示程序--用户登录", app.Run(() => app.Form.lblTitle.Text));
             }
         }
@@ -34,7 +34,7 @@ namespace PDADemo.Tests
             app.Form.BeginInvoke(new System.Action(() => app.Get<GradientButton>(app.View, "btnExit").PerformClick()));
             Assert.True(app.WaitClosed(), "the UI thread did not end");
             GlobalCache cache = GlobalCache.Instance;
-            Assert.True(cache.PowerMgr.IsThreadStoped && cache.TransMgr.IsThreadStoped && cache.BarcodeMgr.IsThreadStoped);
+            Assert.True(cache.PowerMgr.IsThreadStopped && cache.TransMgr.IsThreadStopped && cache.BarcodeMgr.IsThreadStopped);
             app.Dispose();
         }
     }

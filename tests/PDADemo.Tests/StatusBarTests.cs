@@ -106,14 +106,14 @@ namespace PDADemo.Tests
             PowerManager power = new PowerManager();
             List<uint> seen = new List<uint>();
             power.PowerNotify += (s, e) => { lock (seen) seen.Add(e.BatteryLifePercent); };
-            Assert.True(power.IsThreadStoped);
+            Assert.True(power.IsThreadStopped);
             power.Start();
-            Assert.False(power.IsThreadStoped);
+            Assert.False(power.IsThreadStopped);
             Until(() => { lock (seen) return seen.Contains(60); });
             File.WriteAllText(Path.Combine(dir, "device.txt"), "acLine=0\nbattery=30");
             Until(() => { lock (seen) return seen.Contains(30); });
             power.Stop();
-            Until(() => power.IsThreadStoped);
+            Until(() => power.IsThreadStopped);
         }
 
         [Fact]
@@ -127,7 +127,7 @@ namespace PDADemo.Tests
             File.WriteAllText(Path.Combine(dir, "device.txt"), "network=0");
             Until(() => { lock (seen) return seen.Contains(ConnState.ConnectFail); });
             network.Stop();
-            Until(() => network.IsThreadStoped);
+            Until(() => network.IsThreadStopped);
 
             lock (seen) seen.Clear();
             network.Connect(ConnType.Wlan);
@@ -147,7 +147,7 @@ namespace PDADemo.Tests
             Until(() => { lock (seen) return seen.Count == 2; });
             Assert.Equal(new[] { "S1", "S2" }, seen);
             scanner.Stop();
-            Until(() => scanner.IsThreadStoped);
+            Until(() => scanner.IsThreadStopped);
         }
     }
 }

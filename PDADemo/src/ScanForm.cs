@@ -10,9 +10,9 @@ namespace PDADemo
     /// <summary>
     /// Static helpers for scan form records; callers keep no instance.
     /// </summary>
-    public class ScanFrom
+    public class ScanForm
     {
-        private static Logger logger = LogManager.GetLogger("ScanFrom");
+        private static Logger logger = LogManager.GetLogger("ScanForm");
         private static object lockObj = new object();
 
         private const string SQL_INSERT = "INSERT INTO ScanForm (Barcode, UserID) VALUES (@Barcode, @UserID)";
@@ -22,7 +22,7 @@ namespace PDADemo
         private const string SQL_SELECT_BY_STATUS = "select Barcode, UserID, ScanDate from ScanForm where Status = 0";
         private const string SQL_SELECT_BY_SCANID = "select Barcode, UserID, ScanDate, ScanID from ScanForm where Status = 0 and ScanID > @ScanID order by ScanID";
 
-        public static void InsertScanForm(ScanFormEntity Models)
+        public static void InsertScanForm(ScanFormEntity model)
         {
             SqlCeParameter[] paras = new SqlCeParameter[2];
 
@@ -34,8 +34,8 @@ namespace PDADemo
             paras[1].ParameterName = "@UserID";
             paras[1].SqlDbType = System.Data.SqlDbType.VarChar;
 
-            paras[0].Value = Models.Barcode;
-            paras[1].Value = Models.UserID;
+            paras[0].Value = model.Barcode;
+            paras[1].Value = model.UserID;
 
             SQLHelper.ExecuteNonQuery(SQL_INSERT, paras);
         }
@@ -54,15 +54,15 @@ namespace PDADemo
 
         public static void DeleteScanForm(int days)
         {
-            DateTime bmpDate = DateTime.Now;
-            bmpDate = bmpDate.AddDays(-days);
+            DateTime cutoffDate = DateTime.Now;
+            cutoffDate = cutoffDate.AddDays(-days);
 
             SqlCeParameter[] paras = new SqlCeParameter[1];
 
             paras[0] = new SqlCeParameter();
             paras[0].ParameterName = "@ScanDate";
             paras[0].SqlDbType = System.Data.SqlDbType.DateTime;
-            paras[0].Value = bmpDate;
+            paras[0].Value = cutoffDate;
 
             SQLHelper.ExecuteNonQuery(SQL_DELETE_BY_SCANDATE, paras);
         }
