@@ -162,9 +162,7 @@ namespace HFReader
                 return null;
             }
             int beginIndex = 0;
-            int endIndex = 0;
-            beginIndex = 0;
-            endIndex = data.Length;
+            int endIndex = data.Length;
             if (data[beginIndex] != 0x02 || data[endIndex - 1] != 0x03)
             {
                 error = -2;

@@ -229,7 +229,7 @@ namespace PDADemo
                 IntPtr hdc = grWork.GetHdc();
                 if (!Enabled)
                 {
-                    IntPtr hpen = Win32.CreatePen(0, 1, Win32.RGB(160, 160, 160));
+                    IntPtr hpen = Win32.CreatePen(Win32.PS_SOLID, 1, Win32.RGB(160, 160, 160));
 
                     // NULL_BRUSH makes RoundRect draw only the outline. The old pen is selected
                     // back in before the pen is deleted, because a selected object cannot be
@@ -249,7 +249,7 @@ namespace PDADemo
                 }
                 else
                 {
-                    IntPtr hpen = Win32.CreatePen(0, 1, Win32.RGB(112, 112, 112));
+                    IntPtr hpen = Win32.CreatePen(Win32.PS_SOLID, 1, Win32.RGB(112, 112, 112));
 
                     IntPtr holdPen = Win32.SelectObject(hdc, hpen);
                     IntPtr holdbrush = Win32.SelectObject(hdc, Win32.GetStockObject(StockObjects.NULL_BRUSH));
@@ -259,8 +259,8 @@ namespace PDADemo
                     Win32.DeleteObject(hpen);
 
                     // Two rectangles split at Height/2. The top half runs from 242 to 235 and the
-                    // bottom half from 221 to 207, giving a visible step at mid height. Mode 1 is
-                    // GRADIENT_FILL_RECT_V, a top-to-bottom gradient.
+                    // bottom half from 221 to 207, giving a visible step at mid height.
+                    // GRADIENT_FILL_RECT_V makes each a top-to-bottom gradient.
                     Win32.GRADIENT_RECT[] meshElements = new Win32.GRADIENT_RECT[] {
                             	new Win32.GRADIENT_RECT(0, 1), 
                                 new Win32.GRADIENT_RECT(2, 3)};
@@ -270,7 +270,7 @@ namespace PDADemo
                                 new Win32.TRIVERTEX(Width - 2, Height / 2, 235, 235, 235, 0),
                                 new Win32.TRIVERTEX(2, Height / 2, 221, 221, 221, 0),
                                 new Win32.TRIVERTEX(Width - 2, Height - 2, 207, 207, 207, 0)};
-                    Win32.GradientFill(hdc, vertex, 4, meshElements, 2, 1); 
+                    Win32.GradientFill(hdc, vertex, 4, meshElements, 2, Win32.GRADIENT_FILL_RECT_V); 
                 }
                 grWork.ReleaseHdc(hdc);
 

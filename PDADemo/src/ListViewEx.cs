@@ -89,11 +89,10 @@ namespace PDADemo
                         lvhInfo.pt.X = clientCoords.X;
                         lvhInfo.pt.Y = clientCoords.Y;
                         // The return value is unused. The item and subitem are read from lvhInfo.
-                        int iItem = Win32.SendMessage(this.Handle, Win32.LVM_SUBITEMHITTEST, 0, ref lvhInfo);
-                        uint uFlags = Win32.LVHT_ONITEM;
+                        Win32.SendMessage(this.Handle, Win32.LVM_SUBITEMHITTEST, 0, ref lvhInfo);
                         // Only hits carrying an LVHT_ONITEM flag raise the event. Taps on empty
                         // space are ignored.
-                        if ((lvhInfo.flags & uFlags) != 0)
+                        if ((lvhInfo.flags & Win32.LVHT_ONITEM) != 0)
                         {
                             bool bRightBtn = (nmhdr.code == Win32.NM_RCLICK);
                             RaiseItemMouseClickEvent(lvhInfo.iItem, lvhInfo.iSubItem

@@ -478,7 +478,7 @@ namespace PDADemo
             int keyValue = e.KeyValue;
             // This key code only refreshes the caps image and is not passed to the current view.
             // KeyPreview is set, so the form sees keys before the focused control does.
-            if (keyValue == (int)234)
+            if (keyValue == 234)
             {
                 SetCapsState();
             }

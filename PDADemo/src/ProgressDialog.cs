@@ -77,7 +77,7 @@ namespace PDADemo
                 new Win32.TRIVERTEX(rect.Width, rect.Height / 2, 221, 221, 221, 0),
                 new Win32.TRIVERTEX(rect.Width * 2, rect.Height, 207, 207, 207, 0)};
 
-            Win32.GradientFill(hDC, gVert, (uint)gVert.Length, gRect, (uint)gRect.Length, (uint)Win32.GRADIENT_FILL_RECT_V);
+            Win32.GradientFill(hDC, gVert, (uint)gVert.Length, gRect, (uint)gRect.Length, Win32.GRADIENT_FILL_RECT_V);
 
             g.ReleaseHdc(hDC);
             g.Dispose();

@@ -125,7 +125,7 @@ namespace PDADemo
 
                 // The connection is taken from the transaction, so the command runs on the
                 // connection the transaction belongs to.
-                PrepareCommand(cmd, (SqlCeConnection)trans.Connection, trans, cmdText, commandParameters);
+                PrepareCommand(cmd, trans.Connection, trans, cmdText, commandParameters);
                 int val = cmd.ExecuteNonQuery();
                 cmd.Parameters.Clear();
                 return val;

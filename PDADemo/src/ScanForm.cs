@@ -47,7 +47,7 @@ namespace PDADemo
             paras[0] = new SqlCeParameter();
             paras[0].ParameterName = "@Barcode";
             paras[0].SqlDbType = System.Data.SqlDbType.VarChar;
-            paras[0].Value = (object)barcode ?? string.Empty;
+            paras[0].Value = barcode ?? string.Empty;
 
             SQLHelper.ExecuteNonQuery(SQL_DELETE_BY_BARCODE, paras);
         }

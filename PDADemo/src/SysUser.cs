@@ -65,7 +65,7 @@ namespace PDADemo
 
         private static void DeleteSysUsers()
         {
-            SQLHelper.ExecuteNonQuery("delete from SysUser", (SqlCeParameter[])null);
+            SQLHelper.ExecuteNonQuery("delete from SysUser", null);
         }
     }
 }
